@@ -105,7 +105,7 @@ public class Boost_Gui : MonoBehaviour
         // 300, buying works below 270, so the total never passes the cap.
         if(currentSeconds < maxSeconds - extraSeconds)
         {
-            if(tempBtn == BoostButtonPressed.AdsBtn)
+            if(tempBtn == BoostButtonPressed.WatchAds_Btn)
             {
                 ui_Manager.Last_AdButton = LastPressed_AdButton.SpeedBoost2X;
                 ui_Manager.RewardedVideoAdLogic();

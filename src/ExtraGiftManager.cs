@@ -102,8 +102,8 @@ public class ExtraGiftManager : MonoBehaviour
     {
         if (CanGiveGift())
         {
-            // Range(0, 2) on ints excludes 2, so each boost has a 50% chance.
-            giftType = UnityEngine.Random.Range(0, 2) == 0 ? ExtraGift.SPEED_BOOST : ExtraGift.EARNINGS_BOOST;
+            // Range(0, 2) on ints excludes 2, so each gift has a 50% chance.
+            giftType = UnityEngine.Random.Range(0, 2) == 0 ? ExtraGift.EarningsBoost : ExtraGift.PremiumBox;
             skeletonAnimation.AnimationState.ClearTracks();
             skeletonAnimation.AnimationState.SetAnimation(0, "animation", false);
 

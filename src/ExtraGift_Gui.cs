@@ -49,7 +49,7 @@ public class ExtraGift_Gui
     /// </summary>
     public void SetRewardValues(ExtraGift tempGift)
     {
-        if(tempGift == ExtraGift.Earnings)
+        if(tempGift == ExtraGift.EarningsBoost)
         {
             reward_Txt.text = "Earnings x5";
             reward_Img.sprite = earningsBoost;

@@ -1736,9 +1736,9 @@ public class Ui_Manager : MonoBehaviour
             {
                 game_Manager.AddGems(-extraGift_Gui.costGems);
 
-                if (extraGiftManager.giftType == ExtraGift.Booster)
+                if (extraGiftManager.giftType == ExtraGift.EarningsBoost)
                 {
-                    // A booster gift gives 60 seconds of 5x earnings. A premium-box gift gives 4
+                    // An earnings-boost gift gives 60 seconds of 5x earnings. A premium-box gift gives 4
                     // golden boxes, the same as the ad path.
                     OpenRewardGui(RewardGuiType.Earnings_Boost, "+60 sec");
                     game_Manager.SetEarningsBoost5X(60);
@@ -1927,6 +1927,12 @@ public class Ui_Manager : MonoBehaviour
     public void SetConsumablesGemsText(double tempGems)
     {
         consumables_Gui.gems_Txt.text = tempGems + string.Empty;
+    }
+
+    void SetConsumablesTexts()
+    {
+        SetConsumablesGoldText(game_Manager.gold);
+        SetConsumablesGemsText(game_Manager.gems);
     }
     #endregion
 
@@ -2922,7 +2928,7 @@ public class Ui_Manager : MonoBehaviour
     {
         // The reward depends on Last_AdButton, so each ad button must set it before calling
         // RewardedVideoAdLogic.
-        if (Last_AdButton == LastPressed_AdButton.Boost)
+        if (Last_AdButton == LastPressed_AdButton.SpeedBoost2X)
         {
             boost_Gui.AddExtraTime();
             audio_Manager.LevelUp();
@@ -2949,7 +2955,7 @@ public class Ui_Manager : MonoBehaviour
         }
         else if (Last_AdButton == LastPressed_AdButton.ExtraGift)
         {
-            if (extraGiftManager.giftType == ExtraGift.Booster)
+            if (extraGiftManager.giftType == ExtraGift.EarningsBoost)
             {
                 OpenRewardGui(RewardGuiType.Earnings_Boost, "+60 sec");
                 game_Manager.SetEarningsBoost5X(60);

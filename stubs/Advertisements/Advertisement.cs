@@ -1,0 +1,27 @@
+// Stand-in for the classic Unity Ads SDK's UnityEngine.Advertisements.Advertisement (SDK not available here): ready once initialized, a shown ad reports finished.
+namespace UnityEngine.Advertisements
+{
+    public static class Advertisement
+    {
+        private static bool isInitialized;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            isInitialized = true;
+        }
+
+        // Every placement is ready once Initialize has been called.
+        public static bool IsReady(string placementId)
+        {
+            return isInitialized;
+        }
+
+        // The ad "plays" at once: the callback hears Finished (Failed before Initialize).
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            if (showOptions != null && showOptions.resultCallback != null)
+                showOptions.resultCallback(result);
+        }
+    }
+}
