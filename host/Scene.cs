@@ -186,6 +186,7 @@ public partial class Scene
 
             if (type == typeof(GameObject)) f.SetValue(holder, Ui(f.Name, parent));
             else if (type == typeof(Sprite)) f.SetValue(holder, new Sprite(f.Name));
+            else if (type == typeof(AudioClip)) f.SetValue(holder, new AudioClip(f.Name));
             else if (typeof(Component).IsAssignableFrom(type))
                 f.SetValue(holder, managers.TryGetValue(type, out var m) ? m : Make(type, f.Name, parent));
             else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsArray && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type))

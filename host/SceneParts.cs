@@ -401,6 +401,8 @@ public partial class Scene
             new UnlockMachineData { machineLevel = 5, unlockGOs = new[] { main.spin_Btn.gameObject } },
         };
 
+        Get<UnityAds_Manager>().gameId = "0000000";
+
         var store = Get<PackagesManager>();
         store.whichStore = App_Stores.Google;
         store.GoogleUrlRate = "https://play.google.com/store/apps/details?id=com.example.game";

@@ -7,9 +7,9 @@ using System.Globalization;
 /// </summary>
 public static class CalculationUtility
 {
-    // Each machine level produces 2.5 times the one below it, so merging two machines into one
-    // more than doubles their output.
-    private const double baseProduction = 1;
+    // Each machine level produces 2.5 times the one below it, rounded up to whole gold (2, 5, 13,
+    // 32, ...), so merging two machines into one more than doubles their output.
+    private const double baseProduction = 2;
     private const double productionGrowth = 2.5;
 
     // The first machine costs 100 gold. Each level costs 3 times the one below, and each purchase
@@ -32,7 +32,7 @@ public static class CalculationUtility
     /// </summary>
     public static double MachineProductionLevel(int id)
     {
-        return baseProduction * Math.Pow(productionGrowth, id - 1);
+        return Math.Ceiling(baseProduction * Math.Pow(productionGrowth, id - 1));
     }
 
     /// <summary>

@@ -146,14 +146,13 @@ public class PlayerPrefs_Saves
             PlayerPrefs_Saves.SaveCanShowAds(true);
         }
 
-        if (!SPrefs.HasKey(SpinsCounter))
+        if (!PlayerPrefs.HasKey(SpinsCounter))
         {
-            // The key is checked with SPrefs but written with PlayerPrefs. Save and Load for spins
-            // also use PlayerPrefs.
+            // Save and Load for spins use PlayerPrefs, so the key is checked there too.
             PlayerPrefs.SetInt(SpinsCounter, spinsCounterStart);
         }
 
-        if (!SPrefs.HasKey(SpinTime))
+        if (!PlayerPrefs.HasKey(SpinTime))
         {
             SaveSpinTime(DateTime.Now);
         }
