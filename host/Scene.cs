@@ -20,6 +20,9 @@ public partial class Scene
     readonly Dictionary<object, Transform> roots = new Dictionary<object, Transform>();
     Transform canvas;
 
+    // The store the build is for (PackagesManager.whichStore, an Inspector value).
+    App_Stores appStore = App_Stores.Google;
+
     public Ui_Manager ui;
     public Game_Manager game;
     public GridController grid;
@@ -33,7 +36,7 @@ public partial class Scene
     /// Unloads the scene that runs (OnDisable, as Unity does), then loads a fresh one with the
     /// layers, tags and script order of the project settings.
     /// </summary>
-    public static Scene Load(int seed = 1)
+    public static Scene Load(int seed = 1, App_Stores appStore = App_Stores.Google)
     {
         foreach (var go in Engine.AllObjects.Where(o => o.transform.parent == null).ToList())
         {
@@ -46,7 +49,7 @@ public partial class Scene
         Engine.SetScriptOrder("FirstSave_SetUp", "Ui_Manager", "Game_Manager", "GridController", "TutorialManager");
 
         Engine.BeginLoad();
-        var scene = new Scene();
+        var scene = new Scene { appStore = appStore };
         scene.Build();
         Engine.EndLoad();
         return scene;

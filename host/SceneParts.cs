@@ -404,7 +404,7 @@ public partial class Scene
         Get<UnityAds_Manager>().gameId = "0000000";
 
         var store = Get<PackagesManager>();
-        store.whichStore = App_Stores.Google;
+        store.whichStore = appStore;
         store.GoogleUrlRate = "https://play.google.com/store/apps/details?id=com.example.game";
         store.AmazonUrlRate = "https://www.amazon.com/gp/mas/dl/android?p=com.example.game";
         store.IOSUrlRate = "https://apps.apple.com/app/id0000000000";

@@ -57,7 +57,7 @@ public static class CalculationUtility
     }
 
     /// <summary>
-    /// Below 10,000 the whole number is shown ("1,500"). Above it the number is cut to thousands
+    /// Below 10,000 the nearest whole number is shown ("1,500"). Above it the number is cut to thousands
     /// with a suffix and at most two decimals, rounded down: 12,345 shows "12.34K". After K, M, B
     /// and T come letter pairs: aa, ab, ... az, ba, ... which reach past the largest double.
     /// </summary>
@@ -65,7 +65,7 @@ public static class CalculationUtility
     {
         if (value < 10000)
         {
-            return Math.Floor(value).ToString("#,0", CultureInfo.InvariantCulture);
+            return Math.Round(value).ToString("#,0", CultureInfo.InvariantCulture);
         }
 
         int group = (int)Math.Floor(Math.Log10(value) / 3);

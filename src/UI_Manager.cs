@@ -2354,9 +2354,10 @@ public class Ui_Manager : MonoBehaviour
     {
         // machine_id is 1-based, so the array index is machine_id - 1.
         MachineValues tempMachine = game_Manager.MachinesValues[machine_id - 1];
-        // A value of -1 means there is no further entry in MachinesValues. The next-machine sprite
-        // and next-drill animation are then skipped.
-        int tempID = machine_id + 1;
+        // Being 1-based, machine_id is also the next machine's array index. A value of -1 means
+        // there is no further entry in MachinesValues. The next-machine sprite and next-drill
+        // animation are then skipped.
+        int tempID = machine_id;
         if (tempID >= game_Manager.MachinesValues.Length)
         {
             tempID = -1;

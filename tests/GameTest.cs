@@ -26,6 +26,8 @@ public abstract class GameTest : IDisposable
     protected Scene Launch(bool tutorialDone = true)
     {
         if (tutorialDone) PlayerPrefs_Settings.SaveTutorialProgress(6);
+        // Scene.Load starts the app afresh and reads the saves from the file, so what was set is saved first.
+        PlayerPrefs.Save();
         scene = Scene.Load(1);
         Engine.Run(1.5f);
         return scene;

@@ -5,6 +5,10 @@ namespace UnityEngine.Advertisements
     {
         private static bool isInitialized;
 
+        // The placements shown so far, in order, so a test can see which ads the game showed
+        // (an interstitial gives the game no callback). A test may Clear it.
+        public static readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+
         public static void Initialize(string gameId, bool testMode)
         {
             isInitialized = true;
@@ -19,6 +23,7 @@ namespace UnityEngine.Advertisements
         // The ad "plays" at once: the callback hears Finished (Failed before Initialize).
         public static void Show(string placementId, ShowOptions showOptions)
         {
+            Shown.Add(placementId);
             ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
             if (showOptions != null && showOptions.resultCallback != null)
                 showOptions.resultCallback(result);
