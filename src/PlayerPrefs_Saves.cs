@@ -262,8 +262,12 @@ public class PlayerPrefs_Saves
 
     public static DateTime LoadSubscriptionPurchaseDate()
     {
-        DateTime tempDate = DateTime.Now;
-        DateTime.TryParse(SPrefs.GetString(SubscriptionPurchaseDate), out tempDate);
+        DateTime tempDate;
+        // A failed parse writes DateTime.MinValue, so the fallback to now is set afterwards.
+        if (!DateTime.TryParse(SPrefs.GetString(SubscriptionPurchaseDate), out tempDate))
+        {
+            tempDate = DateTime.Now;
+        }
         return tempDate;
     }
 

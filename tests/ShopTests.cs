@@ -15,9 +15,10 @@ public class ShopTests : GameTest
     /// Writes the saves, marks the tutorial done and saves it all to the file before the start
     /// reads it (a fresh scene reloads PlayerPrefs from the file).
     /// </summary>
-    void Start(int highest = 1, double gold = 1500, int gems = 0, int level = 1, int tutorial = 6, params int[] slots)
+    void Start(int highest = 1, double gold = 1500, int gems = 0, int level = 1, int tutorial = 6, Action saves = null, params int[] slots)
     {
         if (scene != null) PlayerPrefs.DeleteAll();
+        saves?.Invoke();
         PlayerPrefs_Saves.SaveHighestMachine(highest);
         PlayerPrefs_Saves.SaveGold(gold);
         PlayerPrefs_Saves.SaveGems(gems - PlayerPrefs_Saves.LoadGems());
@@ -331,9 +332,7 @@ public class ShopTests : GameTest
         int[] percentOff = { 10, 25, 45, 70 };
         for (int tier = 1; tier <= 4; tier++)
         {
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs_Saves.SaveCostReduction(tier);
-            Start(highest: 10);
+            Start(highest: 10, saves: () => PlayerPrefs_Saves.SaveCostReduction(tier));
             OpenShop();
             foreach (int m in new[] { 1, 2 })
             {
