@@ -59,6 +59,8 @@ public class GridController : MonoBehaviour
         LoadParkingSlotSaves();
         
         GivePresentGoldenGift(PlayerPrefs_Saves.LoadGoldenPresents());
+        // Presents that found a cell are no longer waiting, so the count is shown again.
+        ui_Manager.SetGoldenPresentsPanel(goldenPresents);
     }
 
     private void CreateGrid()

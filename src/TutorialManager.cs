@@ -57,8 +57,8 @@ public class TutorialManager : MonoBehaviour
             // The last step (5) only completes the tutorial, so no hole is shown there.
             if(step != maxSteps-1)EnableHole(true);
             // Guarded so the grid switches into tutorial mode only on the first step of this
-            // session.
-            if (!isTutorial) gridController.SetTutorialModeLayer(true);
+            // session, and only before the merge step, which switches it back.
+            if (!isTutorial && step < 3) gridController.SetTutorialModeLayer(true);
 
             isTutorial = true;
             ui_Manager.main_Gui.career_Btn.enabled = false;
