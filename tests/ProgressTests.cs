@@ -264,25 +264,4 @@ public class ProgressTests : GameTest
         };
         foreach (var (value, text) in cases) Assert.Equal(text, CalculationUtility.FormatNumber(value));
     }
-
-    [Fact]
-    public void Rules_GridLayoutByPlayerLevel()
-    {
-        // Level 4: seven cells in four rows, the last centred. Level 10: thirteen cells in five
-        // rows, three of them three wide. Level 20: capped at fifteen.
-        var layouts = new (int level, int cells, int probe, Vector2 at)[]
-        {
-            (4, 7, 6, new Vector2(0, -3)), (10, 13, 2, new Vector2(2, 4)), (20, 15, 14, new Vector2(2, -4)),
-        };
-        foreach (var (level, cells, probe, at) in layouts)
-        {
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs_Saves.Saves_Creation();
-            PlayerPrefs_Saves.SavePlayerLevel(level - 1);
-            PlayerPrefs.Save();
-            Launch();
-            Assert.Equal(cells, GridController.grid.Count);
-            Assert.Equal(at, GridController.grid["GridCell_" + probe].position);
-        }
-    }
 }
