@@ -177,7 +177,7 @@ public class Shop_Gui
                 GetBoostValues = PlayerPrefs_Saves.GetSpeedBoostValues;
 
                 // The stored value is a fraction, so for example 0.25 is shown as "+25%".
-                var tempSavedBoost = (GetBoostValues(tempBoostLevel) * 100) ;
+                var tempSavedBoost = Mathf.Round(GetBoostValues(tempBoostLevel) * 100);
                 bonus_Txt.text = "+" + tempSavedBoost + "%";
                 info_Txt.text = "All  Machines" + "\n" + "+" + tempSavedBoost + "%  Speed";
             }
@@ -190,7 +190,7 @@ public class Shop_Gui
                 LoadBoost = PlayerPrefs_Saves.LoadCostReduction;
                 GetBoostValues = PlayerPrefs_Saves.GetCostReductionValues;
 
-                var tempSavedBoost = (GetBoostValues(tempBoostLevel) * 100);
+                var tempSavedBoost = Mathf.Round(GetBoostValues(tempBoostLevel) * 100);
                 bonus_Txt.text = "" + tempSavedBoost + "%";
                 info_Txt.text = "All  Machines" + "\n" + tempSavedBoost + "%  off";
             }

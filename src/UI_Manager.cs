@@ -982,7 +982,7 @@ public class Ui_Manager : MonoBehaviour
         {
             game_Gui.boostPanel.SetActive(true);
             // The boost is a fraction, so 0.5 shows "+50%".
-            game_Gui.boost_Txt.text = "+" + boost * 100 + "%";
+            game_Gui.boost_Txt.text = "+" + Mathf.Round(boost * 100) + "%";
         }
         else
         {
@@ -997,7 +997,7 @@ public class Ui_Manager : MonoBehaviour
         if (discount < 0)
         {
             game_Gui.discountPanel.SetActive(true);
-            game_Gui.discount_Txt.text = discount * 100 + "%";
+            game_Gui.discount_Txt.text = Mathf.Round(discount * 100) + "%";
         }
         else
         {
@@ -2499,6 +2499,7 @@ public class Ui_Manager : MonoBehaviour
         // Clearing removes confetti still on screen so it does not linger after the panel hides.
         levelUp_Gui.confettiParticleSystem.Clear();
         levelUp_Gui.thisPanel.SetActive(false);
+        SetWhichGuiIsOpen(WhichGuiIsOpen.Main_Gui);
         // The reward is looked up for the current player level. A null result grants nothing, and
         // only gem rewards are applied here.
         RewardValues rewards = levelUp_Gui.ClaimReward(game_Manager.playerLevel);

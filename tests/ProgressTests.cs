@@ -182,6 +182,9 @@ public class ProgressTests : GameTest
         Do("wait 1");
         Do("click LevelUp/background_Btn");
         Assert.False(Shown("LevelUp"));
+        Assert.Equal(WhichGuiIsOpen.Main_Gui, scene.ui.whichGuiIsOpen);
+        Do("click Consumables/gems_Btn");
+        Assert.True(Shown("Canvas/InApp"));
         Assert.Equal("10", Text("gems_Txt"));
         Assert.Equal(10, PlayerPrefs_Saves.LoadGems());
         Assert.Equal(2, PlayerPrefs_Saves.LoadPlayerLevel());

@@ -108,6 +108,8 @@ public class ShopTests : GameTest
         Assert.True(Shown("otherPanel"));
         Assert.False(Shown("machinesPanel"));
         Assert.Equal("+10%", Text("Speed_Boost_LvL_1/bonus_Txt"));
+        Assert.Equal("+60%", Text("Speed_Boost_LvL_3/bonus_Txt"));
+        Assert.Equal("-45%", Text("Cost_Reduction_Lvl_3/bonus_Txt"));
         Assert.Equal("10K", Text("Speed_Boost_LvL_1/buy_Btn/price_Txt"));
         Assert.Equal(string.Empty, Text("Speed_Boost_LvL_2/buy_Btn/price_Txt"));
 
