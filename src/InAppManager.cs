@@ -585,9 +585,9 @@ public class InAppManager : MonoBehaviour, IStoreListener
 
     private void SaveSubscriptionDate_Google(DateTime purchaseDate)
     {
-        // Only a purchase newer than the saved one replaces it and resets the collected days to 0.
-        // A repeated or older purchase date leaves both as they are.
-        if (purchaseDate.CompareTo(PlayerPrefs_Saves.LoadSubscriptionPurchaseDate()) > 0)
+        // A purchase made with no membership saved, or one newer than the saved one, replaces it
+        // and resets the collected days to 0. A repeated or older purchase date leaves both as they are.
+        if (!PlayerPrefs_Saves.LoadHasGoogleSubscription() || purchaseDate.CompareTo(PlayerPrefs_Saves.LoadSubscriptionPurchaseDate()) > 0)
         {
             PlayerPrefs_Saves.SaveSubscriptionPurchaseDate(purchaseDate);
             PlayerPrefs_Saves.SaveSubscriptionCollectedDays(0);

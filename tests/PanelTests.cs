@@ -195,6 +195,7 @@ public class PanelTests : GameTest
         Assert.Equal("0", Gems);
 
         StandInStore.MarkPaid("membership");
+        DateTime purchased = DateTime.UtcNow;
         Do("click subscription_Btn", "wait 0.5");
         Assert.False(Shown("Canvas/Vip"));
         Assert.Equal("10", Gems);
@@ -205,6 +206,19 @@ public class PanelTests : GameTest
         Assert.Equal("vipMines_Sprite", scene.ui.vip_Gui.mines_SpriteRenderer.sprite.name);
         Assert.False(PlayerPrefs_Saves.LoadCanShowAds());
 
+        // The receipt's purchase date is saved and kept; a day later the next day is paid.
+        DateTime saved = PlayerPrefs_Saves.LoadSubscriptionPurchaseDate();
+        Assert.InRange(saved, purchased.AddSeconds(-1), purchased.AddSeconds(1));
+        Relaunch();
+        Assert.Equal(saved, PlayerPrefs_Saves.LoadSubscriptionPurchaseDate());
+        Assert.Equal("10", Gems);
+        PlayerPrefs_Saves.SaveSubscriptionPurchaseDate(saved.AddDays(-1));
+        Relaunch();
+        Assert.Equal("20", Gems);
+        Assert.Equal(2, PlayerPrefs_Saves.LoadSubscriptionCollectedDays());
+        // Five more golden boxes join the one still waiting.
+        Assert.Equal("x6", Text("goldenPresents_Txt"));
+
         // The store no longer holds the membership: the perks are taken away.
         StandInStore.Reset();
         Relaunch();
@@ -212,7 +226,7 @@ public class PanelTests : GameTest
         Assert.False(Shown("Game/boostPanel"));
         Assert.True(PlayerPrefs_Saves.LoadCanShowAds());
         Assert.Equal(WhichGuiIsOpen.Vip_Gui, Screen);
-        Assert.Equal("10", Gems);
+        Assert.Equal("20", Gems);
     }
 
     [Fact]
