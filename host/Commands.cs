@@ -103,12 +103,13 @@ public partial class Scene
     }
 
     /// <summary>
-    /// Each visible Text with its path, then the world objects with their positions.
+    /// The visible panels under the canvas, each visible Text with its path, then the world objects with their positions.
     /// </summary>
     public string Show()
     {
         var sb = new StringBuilder();
         sb.AppendLine("screen: " + ui.whichGuiIsOpen);
+        sb.AppendLine("panels: " + string.Join(", ", Enumerable.Range(0, canvas.childCount).Select(i => canvas.GetChild(i)).Where(Visible).Select(t => t.name)));
         foreach (var text in Engine.AllObjects.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.enabled && Visible(t) && !string.IsNullOrEmpty(t.text)))
         {
             sb.AppendLine("text " + PathOf(text.gameObject) + ": " + text.text.Replace("\r", string.Empty).Replace("\n", " | "));

@@ -1,4 +1,4 @@
-// Stand-in for the classic Unity Ads SDK's UnityEngine.Advertisements.Advertisement (SDK not available here): ready once initialized, a shown ad reports finished.
+// Stand-in for the classic Unity Ads SDK's UnityEngine.Advertisements.Advertisement (SDK not available here): ready once initialized, a shown ad prints a line and reports finished.
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
@@ -20,11 +20,12 @@ namespace UnityEngine.Advertisements
             return isInitialized;
         }
 
-        // The ad "plays" at once: the callback hears Finished (Failed before Initialize).
+        // The ad "plays" at once, printed as a line: the callback hears Finished (Failed before Initialize).
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Shown.Add(placementId);
             ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            System.Console.WriteLine("Advertisement: " + placementId + ", " + result);
             if (showOptions != null && showOptions.resultCallback != null)
                 showOptions.resultCallback(result);
         }
