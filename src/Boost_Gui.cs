@@ -70,7 +70,7 @@ public class Boost_Gui : MonoBehaviour
     public void RefreshValues(bool forceRefresh)
     {
         string minutes = Mathf.Floor(currentSeconds / 60).ToString("0");
-        string seconds = (currentSeconds % 60).ToString("00");
+        string seconds = Mathf.Floor(currentSeconds % 60).ToString("00");
         // Panel text and bar update only while visible or when forced, but the outside label
         // always updates.
         if (thisPanel.activeInHierarchy || forceRefresh)

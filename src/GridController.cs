@@ -147,6 +147,11 @@ public class GridController : MonoBehaviour
                 {
                     grid[id].currentPresent.SetPosition(grid[id].position + presentOffset, id, true);
                 }
+                // The cell moved any other present with the machine offset.
+                else if (grid[id].HasPresent())
+                {
+                    grid[id].currentPresent.transform.position = grid[id].position + presentOffset;
+                }
             }
             
             columnCounter++;
@@ -906,10 +911,10 @@ public class GridController : MonoBehaviour
             temp = cell.Value.currentMachine;
             if (temp != null)
             {
+                // Reset per machine, so a machine without a truck has no boost.
+                tempInstantBoost = 0;
                 if (temp.customTruck != null)
                 {
-                    // tempInstantBoost is not reset per machine, so a machine without a truck
-                    // reuses the previous machine's boost.
                     tempInstantBoost = temp.customTruck.instantBoost;
                 }
                 

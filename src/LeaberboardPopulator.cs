@@ -584,6 +584,7 @@ public class LeaberboardPopulator : MonoBehaviour {
 
         myPos = maxUsers;
         double totalSPace = maxUsers;
+        double tierStartGold = 0;
         // Tiers are read in array order, and the first whose maxGold exceeds the player's gold is
         // used. Entries are therefore expected in ascending maxGold. The last tier is taken even
         // when its maxGold is reached.
@@ -591,17 +592,19 @@ public class LeaberboardPopulator : MonoBehaviour {
 
             if(i == cus.Length - 1 || cus[i].maxGold > myGold) {
          
-                double rate = myGold / cus[i].maxGold;
+                double rate = (myGold - tierStartGold) / (cus[i].maxGold - tierStartGold);
                 // Interpolates between the previous tier's maxUsers (or maxUsers for the first
                 // tier) and this tier's maxUsers. Example: maxUsers 100000, tier 0 maxGold 1000
                 // and maxUsers 50000, gold 500: 100000 - 50000 * 0.5 = 75000. Next tier maxGold
-                // 10000, maxUsers 1000, gold 5000: 50000 - 49000 * 0.5 = 25500.
+                // 10000, maxUsers 1000, gold 5500: 50000 - 49000 * 0.5 = 25500, the rate counting
+                // from the previous tier's maxGold.
                 myPos = (int)(totalSPace - (totalSPace - cus[i].maxUsers) * rate);
                 myIndex = i;
 
                 break;
             } else {
                 totalSPace = cus[i].maxUsers;
+                tierStartGold = cus[i].maxGold;
             }
         }
 

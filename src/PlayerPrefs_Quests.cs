@@ -104,6 +104,8 @@ public class PlayerPrefs_Quests
     //Merge_Machines
     public static void Claim_Merge_Machines()
     {
+        // A new day's reset runs before the claim is counted, so the claim is kept.
+        Check_Reset_Merge_Machines();
         // Claiming adds one to the completed count and zeroes the progress, so "2,7" becomes
         // "3,0".
         string[] tempCode = Load_Merge_Machines();
@@ -111,9 +113,6 @@ public class PlayerPrefs_Quests
         tempCode[1] = (0).ToString();
         string tempSave = string.Join(separator, tempCode);
         SPrefs.SetString(Merge_Machines, tempSave);
-        // The count is now above zero, so if the date has moved past the start day, this wipes the
-        // quest at once.
-        Check_Reset_Merge_Machines();
     }
 
     public static void Save_Merge_Machines(int tempValue)
@@ -134,8 +133,8 @@ public class PlayerPrefs_Quests
     }
 
     /// <summary>
-    /// A reset needs at least one claim and a current date later than the stored start date.
-    /// Unclaimed progress carries over across days.
+    /// A current date later than the stored start date moves the start date to today, and resets
+    /// the quest if it was claimed at least once. Unclaimed progress carries over across days.
     /// </summary>
     public static void Check_Reset_Merge_Machines()
     {
@@ -144,9 +143,9 @@ public class PlayerPrefs_Quests
         DateTime tempTime = DateTime.Now.Date;
 
         // Both sides are whole dates, so any time later on the same day never triggers a reset.
-        if (questReadytoClaim > 0 && tempTime > lastTime.Date)
+        if (tempTime > lastTime.Date)
         {
-            SPrefs.SetString(Merge_Machines, 0 + separator + 0);
+            if (questReadytoClaim > 0) SPrefs.SetString(Merge_Machines, 0 + separator + 0);
             Save_Merge_Machines_Started(tempTime);
             PlayerPrefs.Save();
         }
@@ -155,12 +154,12 @@ public class PlayerPrefs_Quests
     //Watch_Ads
     public static void Claim_Watch_Ads()
     {
+        Check_Reset_Watch_Ads();
         string[] tempCode = Load_Watch_Ads();
         tempCode[0] = (Convert.ToInt32(tempCode[0]) + 1).ToString();
         tempCode[1] = (0).ToString();
         string tempSave = string.Join(separator, tempCode);
         SPrefs.SetString(Watch_Ads, tempSave);
-        Check_Reset_Watch_Ads();
     }
 
     public static void Save_Watch_Ads(int tempValue)
@@ -183,9 +182,9 @@ public class PlayerPrefs_Quests
         DateTime lastTime = Load_Watch_Ads_Started();
         DateTime tempTime = DateTime.Now.Date;
 
-        if (questReadytoClaim > 0 && tempTime > lastTime.Date)
+        if (tempTime > lastTime.Date)
         {
-            SPrefs.SetString(Watch_Ads, 0 + separator + 0);
+            if (questReadytoClaim > 0) SPrefs.SetString(Watch_Ads, 0 + separator + 0);
             Save_Watch_Ads_Started(tempTime);
             PlayerPrefs.Save();
         }

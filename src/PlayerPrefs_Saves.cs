@@ -238,8 +238,12 @@ public class PlayerPrefs_Saves
 
     public static DateTime LoadQuitTime()
     {
-        DateTime tempDate = DateTime.Now;
-        DateTime.TryParse(SPrefs.GetString(QuitTime), out tempDate);
+        DateTime tempDate;
+        // A failed parse writes DateTime.MinValue, so the fallback to now is set afterwards.
+        if (!DateTime.TryParse(SPrefs.GetString(QuitTime), out tempDate))
+        {
+            tempDate = DateTime.Now;
+        }
         return tempDate;
     }
 

@@ -2900,6 +2900,11 @@ public class Ui_Manager : MonoBehaviour
                     CloseVipUI();
                     break;
                 }
+            case WhichGuiIsOpen.LevelUp_Gui:
+                {
+                    CloseLevelUp();
+                    break;
+                }
         }
 
         audio_Manager.MenuBack();

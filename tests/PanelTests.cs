@@ -62,6 +62,15 @@ public class PanelTests : GameTest
         Do("resume", "wait 1");
         Assert.InRange(scene.game.gold - before, 1200, 1210);
         Assert.StartsWith("7,5", Text("Game/gold_Txt"));
+
+        // A quit time saved under another culture's date format earns nothing at the next start.
+        Do("quit");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+        PlayerPrefs_Saves.SaveQuitTime(DateTime.Now.AddMinutes(-1));
+        System.Globalization.CultureInfo.CurrentCulture = culture;
+        Launch();
+        Assert.False(Shown("Canvas/OfflineEarnings"));
     }
 
     [Fact]
@@ -334,6 +343,18 @@ public class PanelTests : GameTest
         Assert.Equal("Done", Text("Get_LvL_8_Machines/bar/info_Txt"));
         Assert.Equal("Completed - Level 8 Machines", Text("Get_LvL_8_Machines/quest_Txt"));
         Assert.False(Shown("Get_LvL_8_Machines/claim_Btn"));
+
+        // Started yesterday and resumed today with nothing claimed: today's claims are kept, also
+        // over a relaunch.
+        PlayerPrefs_Quests.Save_Merge_Machines(10);
+        PlayerPrefs_Quests.Save_Merge_Machines_Started(yesterday);
+        PlayerPrefs_Quests.Save_Watch_Ads(1);
+        PlayerPrefs_Quests.Save_Watch_Ads_Started(yesterday);
+        Do("key Escape", "click quests_Btn", "wait 0.5", "click Merge_Machines/claim_Btn", "click Watch_Ads/claim_Btn");
+        Relaunch();
+        Do("click quests_Btn", "wait 0.5");
+        Assert.Equal("Merge 30 Machines", Text("Merge_Machines/quest_Txt"));
+        Assert.Equal("0/5", Text("Watch_Ads/bar/info_Txt"));
     }
 
     [Fact]
@@ -364,8 +385,8 @@ public class PanelTests : GameTest
         var cases = new (double total, string shown, string number, bool glow)[]
         {
             (1500, "999+", "92.5K", false),      // first tier: 100000 - 50000 * 0.15
-            (5E+5, "999+", "30K", false),      // second tier: 50000 - 40000 * 0.5
-            (5E+9, "551", "551", false),          // fourth tier: 1000 - 900 * 0.5
+            (505000, "999+", "30K", false),    // second tier, from 1E+4 gold: 50000 - 40000 * 0.5
+            (5.05E+9, "551", "551", false),       // fourth tier, from 1E+8 gold: 1000 - 900 * 0.5
             (1E+12, "1", "1", true),              // last tier, above the top score
         };
         double saved = 0;
