@@ -97,8 +97,8 @@ public class Particles_Manager : MonoBehaviour
 
     public void PlayGlowParticle(Vector2 position)
     {
-        GameObject gameObject = Instantiate(glowParticle) as GameObject;
-        gameObject.transform.position = position;
+        GameObject glow = Instantiate(glowParticle);
+        glow.transform.position = position;
     }
 
     public void PlayTrashParticle()

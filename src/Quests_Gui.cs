@@ -318,7 +318,7 @@ public class Quests_Gui
                 background_Img.sprite = ui_Manager.quests_Gui.questBG;
                 // If maxValue is 0, this float division gives NaN or infinity rather than
                 // throwing.
-                infoFilled_Img.fillAmount = (float)questValue / (float)maxValue;
+                infoFilled_Img.fillAmount = (float)questValue / maxValue;
 
                 info_Txt.text = questValue + "/" + maxValue;
                 quest_Txt.text = "Get " + maxValue + " " + questName;

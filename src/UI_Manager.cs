@@ -1185,7 +1185,7 @@ public class Ui_Manager : MonoBehaviour
                 tempY -= separation;
                 left = 0;
             }
-            GameObject GO = Instantiate(shop_Gui.machinePanel_Row1.gameObject) as GameObject;
+            GameObject GO = Instantiate(shop_Gui.machinePanel_Row1.gameObject);
             GO.name = "Machine " + (i + 1) + " Button ";
             // The world position is kept on reparenting, so scale and position are reset right
             // after.
@@ -2236,7 +2236,7 @@ public class Ui_Manager : MonoBehaviour
                 tempY -= separation;
                 left = 0;
             }
-            GameObject GO = Instantiate(leaderboard_Gui.leaderboard_Row1.gameObject) as GameObject;
+            GameObject GO = Instantiate(leaderboard_Gui.leaderboard_Row1.gameObject);
             GO.name = "Machine " + (i + 1) + " Button ";
             GO.transform.SetParent(leaderboard_Gui.leaderboardContent.transform, true);
             GO.transform.localScale = new Vector3(1f, 1f, 1f);
