@@ -35,14 +35,13 @@ public class Spin_Gui : MonoBehaviour
     {
         int spinsCount = PlayerPrefs_Saves.LoadSpinsCounter();
         price_Txt.text = costGems.ToString();
-        // Three is the most ad spins shown.
-        infoAd_Txt.text = spinsCount + "/" + 3;
+        infoAd_Txt.text = spinsCount + "/" + PlayerPrefs_Saves.spinsCounterStart;
         infoAdTime_Txt.text = string.Empty;
         watchAds_Btn.interactable = true;
         if (spinsCount == 0)
             watchAds_Btn.interactable = false;
-        // Below three spins, the reset countdown starts.
-        if(spinsCount < 3)
+        // Below a full count of spins, the reset countdown starts.
+        if(spinsCount < PlayerPrefs_Saves.spinsCounterStart)
             SetSpinsCounter();
     }
 
@@ -73,7 +72,7 @@ public class Spin_Gui : MonoBehaviour
 
         PlayerPrefs_Saves.ResetSpinsCounter();
         int currentSpins = PlayerPrefs_Saves.LoadSpinsCounter();
-        infoAd_Txt.text = currentSpins + "/" + 3;
+        infoAd_Txt.text = currentSpins + "/" + PlayerPrefs_Saves.spinsCounterStart;
         infoAdTime_Txt.text = string.Empty;
         watchAds_Btn.interactable = true;
     }
