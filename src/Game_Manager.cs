@@ -214,8 +214,7 @@ public class Game_Manager : MonoBehaviour
     public void PlayerLevelUp()
     {
         playerLevel++;
-        // SavePlayerLevel is given 1 rather than playerLevel, so the saved value depends on what
-        // that method does with its argument.
+        // SavePlayerLevel adds its argument to the saved level, so 1 is given for one level up.
         PlayerPrefs_Saves.SavePlayerLevel(1);
         PlayerPrefs.Save();
 
@@ -288,8 +287,8 @@ public class Game_Manager : MonoBehaviour
 
     #region 5_X_EARNINGS
     /// <summary>
-    /// 4 is stored for a 5x boost, which suggests it is applied as an extra multiplier on top of
-    /// base production. Time adds to whatever remains, and only one countdown coroutine runs.
+    /// 4 is stored for a 5x boost, because production is multiplied by 1 + earningsBoost5X. Time
+    /// adds to whatever remains, and only one countdown coroutine runs.
     /// </summary>
     public void SetEarningsBoost5X(int seconds)
     {
@@ -516,7 +515,7 @@ public class Game_Manager : MonoBehaviour
         if (highestMachine >= highestMachineIndex)
         {
             int gemsMachineIndex = highestMachine - 3;
-            int adMachineIndex = highestMachine - 4;
+            int lowerGemsMachineIndex = highestMachine - 4;
 
             MachinesValues[gemsMachineIndex].buyState = BuyState.Gems;
             MachinesValues[gemsMachineIndex].buy_Btn.image.sprite = buttonGem;
@@ -524,11 +523,11 @@ public class Game_Manager : MonoBehaviour
             MachinesValues[gemsMachineIndex].buy_Btn.interactable = true;
             MachinesValues[gemsMachineIndex].SetCostLevel();
 
-            MachinesValues[adMachineIndex].buyState = BuyState.Gems;
-            MachinesValues[adMachineIndex].buy_Btn.image.sprite = buttonGem;
-            MachinesValues[adMachineIndex].buttonUnlocked = true;
-            MachinesValues[adMachineIndex].buy_Btn.interactable = true;
-            MachinesValues[adMachineIndex].SetCostLevel();
+            MachinesValues[lowerGemsMachineIndex].buyState = BuyState.Gems;
+            MachinesValues[lowerGemsMachineIndex].buy_Btn.image.sprite = buttonGem;
+            MachinesValues[lowerGemsMachineIndex].buttonUnlocked = true;
+            MachinesValues[lowerGemsMachineIndex].buy_Btn.interactable = true;
+            MachinesValues[lowerGemsMachineIndex].SetCostLevel();
 
         }
     }

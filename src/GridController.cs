@@ -65,16 +65,16 @@ public class GridController : MonoBehaviour
 
     private void CreateGrid()
     {
-        // Columns here means rows of the layout: ceil(slots/2) rows, clamped to 2..5. With 7 slots
-        // there are 4 rows, and with 15 slots the count clamps to 5.
-        int cellColumns = Mathf.Clamp(Mathf.CeilToInt((float)parkingSlots / 2), 2, 5);
+        // ceil(slots/2) rows, clamped to 2..5. With 7 slots there are 4 rows, and with 15 slots the
+        // count clamps to 5.
+        int rowCount = Mathf.Clamp(Mathf.CeilToInt((float)parkingSlots / 2), 2, 5);
         // The first row's Y is chosen so the block is centred on gridOriginY. With 4 rows of
         // height 2 and origin 0: 4*2/2 - 1 = 3, so the rows sit at 3, 1, -1 and -3.
-        float tempPosY = cellColumns * parkingSlotSize.y / 2 - parkingSlotSize.y / 2 + gridOriginY;
+        float tempPosY = rowCount * parkingSlotSize.y / 2 - parkingSlotSize.y / 2 + gridOriginY;
         // These are the slots that two-wide rows cannot hold, and each of them turns one row into
         // a three-wide row. With 13 slots: 7 rows would be needed but only 5 are allowed, so 13 -
         // 10 = 3 rows hold three slots.
-        int remainingToFill = Mathf.Clamp(parkingSlots - cellColumns * 2, 0, 5);
+        int remainingToFill = Mathf.Clamp(parkingSlots - rowCount * 2, 0, 5);
         // When every row is two or three wide and the slot count is still odd, the last slot gets
         // a single centred row of its own. With 7 slots: 4 rows, remainingToFill is 0, and 7 is
         // odd, so slots 0..5 are pairs and slot 6 is centred.
@@ -823,13 +823,13 @@ public class GridController : MonoBehaviour
     {
         foreach (var temp in grid)
         {
-            int currentCell = PlayerPrefs_Saves.LoadParkingSlot(temp.Value.GetIntID());
+            int savedLevel = PlayerPrefs_Saves.LoadParkingSlot(temp.Value.GetIntID());
             
             // Zero means an empty slot, and the saved value is the 1-based level. Presents saved
             // in slots are only read back this way.
-            if (currentCell > 0)
+            if (savedLevel > 0)
             {
-                AddNewMachine(temp.Key, currentCell - 1, false, true);
+                AddNewMachine(temp.Key, savedLevel - 1, false, true);
             }
         }
     }
